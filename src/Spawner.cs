@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Placeholder component with no behaviour.
+/// </summary>
+public class Spawner : MonoBehaviour
+{
+    void Start()
+    {
+    }
+}
