@@ -1,0 +1,6 @@
+public enum BugType
+{
+    Fly,
+    Drone,
+    Beetle
+}

@@ -1,0 +1,5 @@
+public enum PinPosition
+{
+    Left,
+    Right
+}

@@ -1,0 +1,5 @@
+public enum TowerShooterTypes
+{
+    led,
+    speaker
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one scene for the whole process.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts a new run: the main menu (for its LevelManager), then the example's level, not
+/// yet started.
+/// </summary>
+public abstract class LevelTest
+{
+    protected readonly Manager manager;
+    protected readonly Breadboard board;
+
+    protected LevelTest()
+    {
+        Engine.Reset();
+        Manager.resistorInCircuit = false;
+        Engine.AddScene("MainMenu", Scenes.MainMenu);
+        Engine.AddScene("Level", Scenes.Level);
+        Engine.LoadScene(0);
+        Engine.LoadScene(1);
+        manager = Find<Manager>("Manager");
+        board = Find<Breadboard>("Breadboard");
+    }
+
+    protected static T Find<T>(string name)
+    {
+        return Engine.Find(name).GetComponent<T>();
+    }
+
+    protected static Hole Hole(string name)
+    {
+        return Find<Hole>(name);
+    }
+}
