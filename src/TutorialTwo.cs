@@ -34,6 +34,7 @@ public class TutorialTwo : MonoBehaviour
                     return GameObject.FindGameObjectsWithTag("Bug").Length == 1;
                 })
                 , () => {
+                    TutorialManager.nextState();
                     CheckForZeroBugs();
                 }
                 ));

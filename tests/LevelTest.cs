@@ -25,6 +25,24 @@ public abstract class LevelTest
         board = Find<Breadboard>("Breadboard");
     }
 
+    protected static GameObject[] Bugs()
+    {
+        return GameObject.FindGameObjectsWithTag("Bug");
+    }
+
+    protected static Manager.Wave Wave(float delay, params GameObject[] enemies)
+    {
+        return new Manager.Wave { enemies = enemies, delay = delay };
+    }
+
+    // The spawn point, then the path's waypoints.
+    protected static void Route(params Vector3[] points)
+    {
+        Engine.Find("Spawn").transform.position = points[0];
+        for (int i = 1; i < points.Length; i++)
+            Engine.Find("Waypoint" + (i - 1)).transform.position = points[i];
+    }
+
     protected static T Find<T>(string name)
     {
         return Engine.Find(name).GetComponent<T>();

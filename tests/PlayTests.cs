@@ -5,29 +5,11 @@ using Xunit;
 
 public class PlayTests : LevelTest
 {
-    static GameObject[] Bugs()
-    {
-        return GameObject.FindGameObjectsWithTag("Bug");
-    }
-
-    static Manager.Wave Wave(float delay, params GameObject[] enemies)
-    {
-        return new Manager.Wave { enemies = enemies, delay = delay };
-    }
-
     static GameObject StillBug(BugType type)
     {
         GameObject bug = Scenes.Bug(type);
         bug.GetComponent<Bug>().speed = 0;
         return bug;
-    }
-
-    // The spawn point, then the path's waypoints.
-    static void Route(params Vector3[] points)
-    {
-        Engine.Find("Spawn").transform.position = points[0];
-        for (int i = 1; i < points.Length; i++)
-            Engine.Find("Waypoint" + (i - 1)).transform.position = points[i];
     }
 
     [Fact]
