@@ -4,14 +4,10 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static LevelTest;
 
 public class LevelFlowTests
 {
-    static T Find<T>(string name)
-    {
-        return Engine.Find(name).GetComponent<T>();
-    }
-
     [Fact]
     public void MenuLoadsTheLevelWhoseGameOverButtonsRepeatAndExit()
     {

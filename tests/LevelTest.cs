@@ -43,7 +43,7 @@ public abstract class LevelTest
             Engine.Find("Waypoint" + (i - 1)).transform.position = points[i];
     }
 
-    protected static T Find<T>(string name)
+    public static T Find<T>(string name)
     {
         return Engine.Find(name).GetComponent<T>();
     }
