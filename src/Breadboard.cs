@@ -19,6 +19,8 @@ public class Breadboard : MonoBehaviour
     [NotNull] public List<Connection> connectionsG = new List<Connection>();
     [NotNull] public List<Connection> connectionsH = new List<Connection>();
     [NotNull] public List<Connection> connectionsI = new List<Connection>();
+    // The connections on the branch that the search is following now.
+    private HashSet<Connection> path = new HashSet<Connection>();
 
     // Start is called before the first frame update
     void Start()
@@ -160,7 +162,7 @@ public class Breadboard : MonoBehaviour
     /// <summary>
     /// Depth-first search: c is powered when its goal hole is in the endrow column, or when any
     /// connection leaving that column reaches it. i is the index of the next candidate in that
-    /// column's list.
+    /// column's list; a candidate already on the branch would close a loop and is skipped.
     /// </summary>
     public bool RecursiveMagic(Connection c, int i)
     {
@@ -177,10 +179,17 @@ public class Breadboard : MonoBehaviour
             {
                 return false;
             }
-            else if (RecursiveMagic(connection, 0))
+            else if (path.Add(connection))
             {
-                c.powered = true;
-                return true;
+                var reached = RecursiveMagic(connection, 0);
+                path.Remove(connection);
+                if (reached)
+                {
+                    c.powered = true;
+                    // Parts in parallel: the rest of the column is searched too.
+                    RecursiveMagic(c, i + 1);
+                    return true;
+                }
             }
 
             // The candidate at index i failed, so try the next one in the same column; Helper

@@ -42,15 +42,15 @@ public class Bug : MonoBehaviour
             // Reset while walking so the first gnaw after a block waits a full interval.
             gnawCountdown = 1f / gnawRate;
             Vector3 dir = target.position - transform.position;
-            transform.Translate(dir.normalized * speed * Time.deltaTime, Space.World);
+            // The step stops at the waypoint, so a fast bug lands on it instead of overshooting.
+            transform.Translate(dir.normalized * Mathf.Min(speed * Time.deltaTime, dir.magnitude), Space.World);
             
             if (dir != Vector3.zero)
             {
                 transform.up = dir;
             }
 
-            // The 0.05 tolerance stops the bug from overshooting and jittering around a waypoint
-            // at high speed.
+            // Within 0.05 of the waypoint the bug heads for the next one.
             if (Vector3.Distance(transform.position, target.position) <= 0.05f)
             {
                 GetNextWaypoint();

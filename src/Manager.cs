@@ -66,9 +66,8 @@ public class Manager : MonoBehaviour
 
     private void OnDragStarted(Item item, Hole left, Hole right)
     {
-        // Lifting a part out of holes breaks its connection; lifting it from the inventory just
-        // resets it.
-        if (left != null || right != null)
+        // Lifting a connected part breaks its connection; lifting any other part just resets it.
+        if (item.ownConnection != null)
         {
             DestroyConnection(item, left, right);
         }
@@ -241,10 +240,13 @@ public class Manager : MonoBehaviour
     public void DestroyConnection(Item item, Hole left, Hole right)
     {
         // destroy connection left & right, reset fields (left.connection <-> right.connection, Connection/item)
+        // Only the part's own holes are freed: its pins may rest on another part's holes, or have
+        // lost theirs.
+        if (item.ownConnection == null) return;
+        left = item.ownConnection.holeOrig;
+        right = item.ownConnection.holeGoal;
         if (left) left.inUse = false;
         if (right) right.inUse = false;
-        // The connection is found through the left hole, so a drag that lifts only the right pin
-        // leaves it on the breadboard.
         if (left) breadboard.RemoveConnection(left.ownConnection);
         item.ownConnection = null;
         if (left) left.ownConnection = null;

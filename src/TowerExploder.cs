@@ -126,7 +126,7 @@ public class TowerExploder : Item
 
 			// Hitting bugs inside damagerange needs at least one bug within triggerrange of the
 			// tower itself.
-			if (isBloated && distance <= triggerrange)
+			if (isBloated && Vector3.Distance(transform.position, item.transform.position) <= triggerrange)
 			{
 				triggered = true;
 			}

@@ -27,11 +27,14 @@ public class TutorialTwo : MonoBehaviour
                 return;
 
             spawnFirstWave();
+            var bugSeen = false;
             StartCoroutine(Helpers.CheckRepeaditly(1f,
                 new Helpers.Check(() => {
-                    // Waits until exactly one bug is left; if the count skips past one, this never
-                    // moves forward.
-                    return GameObject.FindGameObjectsWithTag("Bug").Length == 1;
+                    // Waits until at most one bug is left once the wave has come, so two bugs lost
+                    // within one poll do not stop the tutorial.
+                    var count = GameObject.FindGameObjectsWithTag("Bug").Length;
+                    bugSeen |= count > 0;
+                    return bugSeen && count <= 1;
                 })
                 , () => {
                     TutorialManager.nextState();

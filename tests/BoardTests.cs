@@ -24,6 +24,22 @@ public class BoardTests : LevelTest
     }
 
     [Fact]
+    public void PartsInParallelAreAllPoweredAndALoopBetweenColumnsEndsItsBranch()
+    {
+        Item wire = Find<Item>("Wire"), resistor = Find<Item>("Resistor"), led = Find<Item>("LED");
+        Item back = Scenes.Part<Item>("Back", ItemType.Other, 1, new Vector3(8, -2)), parallel = Scenes.Part<Item>("Parallel", ItemType.Other, 2, new Vector3(10, -2));
+        manager.BuildConnection(wire, Hole("A0"), Hole("B0"));
+        manager.BuildConnection(resistor, Hole("B1"), Hole("C1"));
+        manager.BuildConnection(back, Hole("C2"), Hole("B2"));
+        Assert.False(wire.ownConnection.powered);
+
+        manager.BuildConnection(led, Hole("C0"), Hole("E0"));
+        manager.BuildConnection(parallel, Hole("C3"), Hole("E3"));
+        Assert.True(wire.ownConnection.powered && resistor.ownConnection.powered && led.ownConnection.powered);
+        Assert.True(parallel.ownConnection.powered);
+    }
+
+    [Fact]
     public void DraggedPartSnapsIntoFreeHolesAndLetsThemGoWhenLifted()
     {
         Engine.Frame();
@@ -34,6 +50,14 @@ public class BoardTests : LevelTest
         Assert.True(resistor.isPlaced);
         Assert.Equal(Hole("B1").transform.position.x, resistor.pivot.transform.position.x);
         Assert.Equal(Hole("B1").transform.position.y, resistor.pivot.transform.position.y);
+        Assert.True(Hole("B1").inUse && Hole("C1").inUse);
+        Assert.Contains(resistor.ownConnection, board.connectionsB);
+
+        // Another part over these holes, lifted from where it was dropped or turned away, leaves them alone.
+        var led = Find<Item>("LED");
+        led.DragStartedCallback(led, Hole("B1"), Hole("C1"));
+        Scenes.Drag("LED", "B1", "D1");
+        Assert.False(led.isPlaced);
         Assert.True(Hole("B1").inUse && Hole("C1").inUse);
         Assert.Contains(resistor.ownConnection, board.connectionsB);
 

@@ -61,6 +61,9 @@ public class PlayTests : LevelTest
         Assert.False(Hole("C1").inUse || Hole("D1").inUse);
         Engine.Run(0.1f);
         Assert.True(bug.position.y > stopped.y);
+        // A fast bug still lands on each waypoint and finishes its path.
+        bug.GetComponent<Bug>().speed = 10;
+        Assert.True(Engine.Run(2, () => Bugs().Length == 0));
     }
 
     [Fact]
@@ -130,7 +133,9 @@ public class PlayTests : LevelTest
     public void ChargedExploderBlowsUpTheBugsAroundItOnceOneComesClose()
     {
         var exploder = Scenes.Part<TowerExploder>("Exploder", ItemType.Other, 3, new Vector3(8, -2));
-        exploder.radiusPivot = Scenes.Child(exploder.gameObject, "Radius", Vector3.zero);
+        // Bugs are hit around the pivot, but the one that sets it off must come close to the tower.
+        exploder.radiusPivot = Scenes.Child(exploder.gameObject, "Radius", new Vector3(0, -1.5f));
+        exploder.damagerange = 3;
         Sprite[] stages = { exploder.emptyPlaced = new Sprite(), exploder.stateTwoPlaced = new Sprite(),
             exploder.stateThreePlaced = new Sprite(), exploder.stateBloatedPlaced = new Sprite() };
         manager.draggables.Add(exploder);

@@ -177,15 +177,15 @@ public class TutorialTests : LevelTest
         Assert.True(Engine.Run(0.2f, () => manager.waves.Count == 1));
     }
 
-    [Fact]
-    public void TowerTutorialFollowsTheFirstWaveThenOpensATowerPlace()
+    // The second bug of the first wave walks at slowSpeed.
+    TutorialTwo TowerTutorial(float slowSpeed)
     {
         Tutorial("s1", "s2", "s3", "s4", "s5");
         manager.disableWin = true;
         manager.timespan = 0.5f;
         manager.waves = new List<Manager.Wave>();
         GameObject fast = Scenes.Bug(BugType.Fly), slow = Scenes.Bug(BugType.Fly);
-        slow.GetComponent<Bug>().speed = 1;
+        slow.GetComponent<Bug>().speed = slowSpeed;
         var tutorial = new GameObject("TutorialTwo").AddComponent<TutorialTwo>();
         tutorial.manager = manager;
         tutorial.waves = new List<Manager.Wave> { Wave(0.1f, fast, slow), Wave(0, fast) };
@@ -193,9 +193,15 @@ public class TutorialTests : LevelTest
         tutorial.newTowerPlaceRight = Engine.Find("B3");
         tutorial.newTowerSpriteLeft = new Sprite();
         tutorial.newTowerSpriteRight = new Sprite();
-
         Engine.Frame();
         Next();
+        return tutorial;
+    }
+
+    [Fact]
+    public void TowerTutorialFollowsTheFirstWaveThenOpensATowerPlace()
+    {
+        TutorialTwo tutorial = TowerTutorial(1);
         Assert.True(Engine.Run(10, () => Index == 2));
         Assert.Single(Bugs());
         Assert.True(Engine.Run(7, () => Index == 3));
@@ -207,5 +213,13 @@ public class TutorialTests : LevelTest
         Assert.False(Engine.Run(14.9f, () => manager.waves.Count == 2));
         Assert.True(Engine.Run(0.2f, () => manager.waves.Count == 2));
         Assert.True(Engine.Run(15, () => SceneManager.GetActiveScene().buildIndex == 0));
+    }
+
+    [Fact]
+    public void TowerTutorialGoesOnWhenTheLastTwoBugsLeaveWithinOnePoll()
+    {
+        TowerTutorial(2);
+        Assert.True(Engine.Run(15, () => Index == 3));
+        Assert.Empty(Bugs());
     }
 }

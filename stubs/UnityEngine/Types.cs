@@ -95,6 +95,14 @@ namespace UnityEngine
         public static Color red => new Color(1, 0, 0);
     }
 
+    public static class Mathf
+    {
+        public static float Min(float a, float b)
+        {
+            return Math.Min(a, b);
+        }
+    }
+
     public static class Time
     {
         // 0 pauses: no movement, WaitForSeconds or Invoke goes on.
