@@ -15,9 +15,6 @@ public class Item : MonoBehaviour
     public Sprite damagedSprite = null;
     public bool resistor;
     public ItemType itemType;
-    /// <summary>
-    /// Number of holes equivalent to 2cm.
-    /// </summary>
     public int itemLength; // number of holes equivalent to 2cm
     public Pin pinLeft;
     public Pin pinRight;
